@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using Infragistics.Web.UI.ListControls;
 using Infragistics.Web.UI.GridControls;
 using System.Data;
-using Infragistics.Web.UI.LayoutControls;
 
 namespace WebDataGrid
 {
