@@ -116,8 +116,8 @@ namespace WebDataGrid
                 this.dgKeyWords.Behaviors.EditingCore.Behaviors.CreateBehavior<RowAdding>();
 
                 // With batch updating, edits collect on the client and reach the server together.
-                // With AutoCRUD off, the grid does not write to the data source, so the RowAdding
-                // and RowUpdating handlers must apply every change to the session table.
+                // With AutoCRUD off, the grid does not write to the data source, so the RowAdding,
+                // RowUpdating and RowsDeleting handlers must apply every change to the session table.
                 this.dgKeyWords.Behaviors.EditingCore.BatchUpdating = true;
                 this.dgKeyWords.Behaviors.EditingCore.AutoCRUD = false;
 
@@ -297,11 +297,34 @@ namespace WebDataGrid
 
         protected void btnSave_Click(object sender, EventArgs e)
         {
+            // The changes were applied before this handler; show the saved table of the current choice.
+            this.ddlList_SelectedIndexChanged(sender, e);
         }
 
         protected void dgKeyWords_RowsDeleting(object sender, RowDeletingEventArgs e)
         {
-            
+            DataTable dt = new DataTable();
+            DataRow result;
+
+            if (ddlList.SelectedValue.Equals("1"))
+                dt = GetGrid1Data();
+            else
+                dt = GetGrid2Data();
+
+            result = dt.Rows.Cast<DataRow>().FirstOrDefault(r => Convert.ToString(r["ID"]) == Convert.ToString(e.Row.Items.FindItemByKey("ID").Value));
+            if (result != null)
+            {
+                dt.Rows.Remove(result);
+            }
+
+            if (ddlList.SelectedValue.Equals("1"))
+            {
+                Session["dt"] = dt;
+            }
+            else
+            {
+                Session["dt1"] = dt;
+            }
         }
 
         protected void dgKeyWords_RowAdding(object sender, RowAddingEventArgs e)

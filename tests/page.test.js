@@ -53,3 +53,41 @@ test('choosing a table shows its rows', async () => {
     assert.deepStrictEqual(rows[0], ['Emp Name', 'Emp Type', 'DELETE']);
     assert.deepStrictEqual(rows.slice(1, 8), sample('E', 'Employee '));
 });
+
+test('edits are saved, and an unticked DELETE saves false', async () => {
+    const page = await open('Department');
+    await field(page, 2, 1).fill('Sales');
+    await field(page, 3, 2).check();
+    await save(page);
+    const saved = await grid(page);
+    assert.deepStrictEqual([saved[2][1], saved[3][2], saved.length], ['Sales', true, 9]);
+    await choose(page, 'Employee');
+    await choose(page, 'Department');
+    assert.deepStrictEqual(await grid(page), saved);
+    await field(page, 3, 2).uncheck();
+    await save(page);
+    const rows = await grid(page);
+    assert.deepStrictEqual([rows[2][1], rows[3][2]], ['Sales', false]);
+});
+
+test('an added row is saved and can be edited', async () => {
+    const page = await open('Employee');
+    await field(page, 8, 0).fill('Employee 8');
+    await field(page, 8, 1).fill('Temp');
+    await save(page);
+    assert.deepStrictEqual((await grid(page))[8], ['Employee 8', 'Temp', false, false]);
+    await field(page, 8, 1).fill('Full');
+    await save(page);
+    assert.deepStrictEqual((await grid(page))[8], ['Employee 8', 'Full', false, false]);
+});
+
+test('a row marked for deletion is removed', async () => {
+    const page = await open('Department');
+    await page.locator('input[name$="$delete"]').first().check();
+    await save(page);
+    const saved = await grid(page);
+    assert.deepStrictEqual(saved.slice(1, -1), sample('D', 'Department ').slice(1));
+    await choose(page, 'Employee');
+    await choose(page, 'Department');
+    assert.deepStrictEqual(await grid(page), saved);
+});
