@@ -6,6 +6,15 @@
 <html>
 <head runat="server">
     <title>Page1</title>
+    <script type="text/javascript">
+        // Puts the Department Name of the row selected in the drop-down's grid into the cell being edited.
+        function WebDataGrid1_RowSelectionChanged(sender, eventArgs) {
+            var row = eventArgs.getSelectedRows().getItem(0);
+            var dropDown = $find("dgKeyWords_ddlDepartment");
+            dropDown.set_currentValue(row.get_cellByColumnKey("Department Name").get_text(), true);
+            dropDown.closeDropDown();
+        }
+    </script>
 </head>
 <body>
     <form id="form1" runat="server">

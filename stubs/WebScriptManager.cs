@@ -30,7 +30,7 @@ function $find(id) {
 }
 function igPick(item) {
     var dropDown = $find(item.parentNode.id);
-    dropDown.set_currentValue(item.textContent, true);
+    dropDown.set_currentValue(item.textContent.trim(), true);
     dropDown.closeDropDown();
 }
 // Selects the clicked row of a grid and calls the named client function with it.

@@ -91,3 +91,21 @@ test('a row marked for deletion is removed', async () => {
     await choose(page, 'Department');
     assert.deepStrictEqual(await grid(page), saved);
 });
+
+test('the department drop-down fills a Department Name cell', async () => {
+    const page = await open('Department');
+    await field(page, 1, 1).click();
+    await page.click('#dgKeyWords_ddlDepartment tr:has-text("Department 5")');
+    await save(page);
+    await choose(page, 'Employee');
+    await choose(page, 'Department');
+    assert.strictEqual((await grid(page))[1][1], 'Department 5');
+});
+
+test('the employee drop-down fills an Emp Name cell', async () => {
+    const page = await open('Employee');
+    await field(page, 1, 0).click();
+    await page.click('#dgKeyWords_ddlEmployee div:text-is("Employee 3")');
+    await save(page);
+    assert.strictEqual((await grid(page))[1][0], 'Employee 3');
+});
