@@ -229,12 +229,12 @@ namespace WebDataGrid
                 };
                 this.dgKeyWords.Behaviors.EditingCore.Behaviors.CellEditing.ColumnSettings.Add(empNameSetting);
 
-                RowAddingColumnSetting deptNameSettingAdd = new RowAddingColumnSetting()
+                RowAddingColumnSetting empNameSettingAdd = new RowAddingColumnSetting()
                 {
-                    ColumnKey = "Department Name",
-                    EditorID = "ddlDepartment"
+                    ColumnKey = "Emp Name",
+                    EditorID = "ddlEmployee"
                 };
-                this.dgKeyWords.Behaviors.EditingCore.Behaviors.RowAdding.ColumnSettings.Add(deptNameSettingAdd);
+                this.dgKeyWords.Behaviors.EditingCore.Behaviors.RowAdding.ColumnSettings.Add(empNameSettingAdd);
             }
 
 

@@ -102,10 +102,13 @@ test('the department drop-down fills a Department Name cell', async () => {
     assert.strictEqual((await grid(page))[1][1], 'Department 5');
 });
 
-test('the employee drop-down fills an Emp Name cell', async () => {
+test('the employee drop-down fills an Emp Name cell, in the add row too', async () => {
     const page = await open('Employee');
     await field(page, 1, 0).click();
     await page.click('#dgKeyWords_ddlEmployee div:text-is("Employee 3")');
+    await field(page, 8, 0).click();
+    await page.click('#dgKeyWords_ddlEmployee div:text-is("Employee 4")');
     await save(page);
-    assert.strictEqual((await grid(page))[1][0], 'Employee 3');
+    const rows = await grid(page);
+    assert.deepStrictEqual([rows[1][0], rows[8][0]], ['Employee 3', 'Employee 4']);
 });
