@@ -140,8 +140,11 @@ namespace WebDataGrid
                 this.BindDataGrid("2");
             }
 
-            // Column settings and editor providers are added on every selection change, on top of
-            // any added before.
+            // Column settings and editor providers are added on every selection change, so those
+            // added before are dropped first.
+            this.dgKeyWords.Behaviors.EditingCore.Behaviors.CellEditing.ColumnSettings.Clear();
+            this.dgKeyWords.Behaviors.EditingCore.Behaviors.RowAdding.ColumnSettings.Clear();
+            this.dgKeyWords.EditorProviders.Clear();
             this.SetGridBehaviour();
         }
 
