@@ -172,6 +172,9 @@ namespace WebDataGrid
             dgKeyWords.Columns.Clear();            
             dgKeyWords.DataSource = dt;
             dgKeyWords.DataBind();
+            // The grid's edits reach the server with the next postback, also when the choice has
+            // changed, so the row handlers apply them to the table shown, kept here.
+            ViewState["type"] = sType;
 
         }
 
@@ -309,7 +312,7 @@ namespace WebDataGrid
             DataTable dt = new DataTable();
             DataRow result;
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
                 dt = GetGrid1Data();
             else
                 dt = GetGrid2Data();
@@ -320,7 +323,7 @@ namespace WebDataGrid
                 dt.Rows.Remove(result);
             }
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
             {
                 Session["dt"] = dt;
             }
@@ -337,7 +340,7 @@ namespace WebDataGrid
 
             // "1" means the department table, and any other value the employee table; the same
             // choice is made again below to decide which session key gets the table back.
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
                 dt = GetGrid1Data();
             else
                 dt = GetGrid2Data();
@@ -350,7 +353,7 @@ namespace WebDataGrid
             dr = dt.NewRow();
             dr["ID"] = newId + 1;
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
             {
                 
                     dr["Department ID"] = e.Values["Department ID"];
@@ -375,7 +378,7 @@ namespace WebDataGrid
 
             dt.Rows.Add(dr);
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
             {
                 // The table object already lives in the session, so this assignment stores the
                 // same instance again.
@@ -392,7 +395,7 @@ namespace WebDataGrid
             DataTable dt = new DataTable();
             DataRow result;
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
                 dt = GetGrid1Data();
             else
                 dt = GetGrid2Data();
@@ -404,7 +407,7 @@ namespace WebDataGrid
             if (result != null)
             {
                 result.BeginEdit();
-                if (ddlList.SelectedValue.Equals("1"))
+                if ("1".Equals(ViewState["type"]))
                 {
                     result["Department ID"] = e.Values["Department ID"];
                     result["Department Name"] = e.Values["Department Name"];
@@ -424,7 +427,7 @@ namespace WebDataGrid
                 result.AcceptChanges();
             }
 
-            if (ddlList.SelectedValue.Equals("1"))
+            if ("1".Equals(ViewState["type"]))
             {
                 Session["dt"] = dt;
             }

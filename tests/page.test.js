@@ -61,8 +61,12 @@ test('edits are saved, and an unticked DELETE saves false', async () => {
     await save(page);
     const saved = await grid(page);
     assert.deepStrictEqual([saved[2][1], saved[3][2], saved.length], ['Sales', true, 9]);
+    // An edit left unsaved when the choice changes goes to the table it was made in.
+    await field(page, 2, 0).fill('D9');
     await choose(page, 'Employee');
+    assert.deepStrictEqual((await grid(page)).slice(1, 8), sample('E', 'Employee '));
     await choose(page, 'Department');
+    saved[2][0] = 'D9';
     assert.deepStrictEqual(await grid(page), saved);
     await field(page, 3, 2).uncheck();
     await save(page);
