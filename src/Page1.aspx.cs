@@ -195,11 +195,11 @@ namespace WebDataGrid
                 provider.EditorControl.DropDownContainerWidth = new Unit(150);
                 this.dgKeyWords.EditorProviders.Add(provider);
 
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlDepartment"]).EditorControl.CurrentValue = "Select a department";
+                provider.EditorControl.CurrentValue = "Select a department";
                 DropDownItem item = new DropDownItem();
                 item.Text = "Departments";
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlDepartment"]).EditorControl.Items.Add(item);
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlDepartment"]).EditorControl.ItemTemplate = new multiColumnTemplate();
+                provider.EditorControl.Items.Add(item);
+                provider.EditorControl.ItemTemplate = new multiColumnTemplate();
 
                 
                 EditingColumnSetting deptNameSetting = new EditingColumnSetting()
@@ -222,10 +222,10 @@ namespace WebDataGrid
                 provider.EditorControl.DropDownContainerWidth = new Unit(150);
                 this.dgKeyWords.EditorProviders.Add(provider);
 
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlEmployee"]).EditorControl.DataSource = GetEmployee();
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlEmployee"]).EditorControl.TextField = "Emp Name";
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlEmployee"]).EditorControl.ValueField = "ID";                
-                ((DropDownProvider)this.dgKeyWords.EditorProviders["ddlEmployee"]).EditorControl.DataBind();
+                provider.EditorControl.DataSource = GetEmployee();
+                provider.EditorControl.TextField = "Emp Name";
+                provider.EditorControl.ValueField = "ID";                
+                provider.EditorControl.DataBind();
 
 
                 EditingColumnSetting empNameSetting = new EditingColumnSetting()
