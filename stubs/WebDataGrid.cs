@@ -20,7 +20,7 @@ namespace Infragistics.Web.UI.GridControls
         public DataTable DataSource { get; set; }
         public List<ControlDataField> Columns { get; } = new List<ControlDataField>();
         public BehaviorCollection Behaviors { get; } = new BehaviorCollection();
-        public EditorProviderCollection EditorProviders { get; } = new EditorProviderCollection();
+        public List<DropDownProvider> EditorProviders { get; } = new List<DropDownProvider>();
 
         public event EventHandler<RowEventArgs> InitializeRow;
         public event EventHandler<RowAddingEventArgs> RowAdding;
@@ -181,7 +181,7 @@ namespace Infragistics.Web.UI.GridControls
         string EditorFor(IEnumerable<ColumnSetting> settings, string key)
         {
             ColumnSetting setting = settings.FirstOrDefault(s => s.ColumnKey == key && s.EditorID != null);
-            return setting == null ? null : EditorProviders[setting.EditorID]?.EditorControl.ClientID;
+            return setting == null ? null : EditorProviders.Find(p => p.ID == setting.EditorID)?.EditorControl.ClientID;
         }
 
         // A text box with an editor opens that drop-down when it takes the focus (see WebScriptManager).
@@ -334,10 +334,5 @@ namespace Infragistics.Web.UI.GridControls
     {
         public string ID { get; set; }
         public WebDropDown EditorControl { get; } = new WebDropDown();
-    }
-
-    public class EditorProviderCollection : List<DropDownProvider>
-    {
-        public DropDownProvider this[string id] => Find(p => p.ID == id);
     }
 }
